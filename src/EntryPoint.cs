@@ -1,0 +1,118 @@
+using Plugin.Extensions;
+using Resto.Front.Api;
+using Resto.Front.Api.Attributes;
+using Serilog;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Plugin
+{
+    [PluginLicenseModuleId(Consts.PluginLicenseModuleId)]
+    public sealed class EntryPoint : IFrontPlugin
+    {
+        private readonly Stack<IDisposable> subscriptions = new Stack<IDisposable>();
+        
+        public EntryPoint()
+        {
+            try
+            {
+                InitializeComponents();
+                Awesome.Iiko.ViewSession.ViewSession.Initialize();
+                SailPlayPlugin.Plugin.Run(subscriptions, Consts.ProjectName, Consts.ReleaseType, Consts.ReleaseVersion);
+            }
+            catch (Exception e)
+            {
+                PluginContext.Log.Error(e.Message, e);
+            }
+        }
+
+        private void InitializeComponents()
+        {
+            InitializeLogger();
+            SailPlayPlugin.PluginContext.Initialize();
+        }
+
+        private static void InitializeLogger()
+        {
+            Serilog.Log.Logger = new Serilog.LoggerConfiguration()
+                .Enrich.WithProperty(nameof(Consts.ProjectName), Consts.ProjectName)
+                .Enrich.WithProperty(nameof(Consts.SourceName), Consts.SourceName)
+                .Enrich.WithProperty(nameof(Consts.ReleaseVersion), Consts.ReleaseVersion)
+                .Enrich.WithProperty(nameof(Consts.ReleaseType), Consts.ReleaseType)
+                .WriteTo
+                .Http(Consts.ElkUrl)
+                .WriteTo
+                .Sentry(item =>
+                {
+                    item.Dsn = Consts.SentryDsn;
+                    item.SendDefaultPii = true;
+                    item.StackTraceMode = Sentry.StackTraceMode.Enhanced;
+                    item.MaxBreadcrumbs = 100;
+                    item.Environment = Consts.ReleaseType;
+                    item.Release = Consts.ReleaseVersion;
+                    item.MinimumBreadcrumbLevel = Serilog.Events.LogEventLevel.Information;
+                    item.MinimumEventLevel = Serilog.Events.LogEventLevel.Warning;
+                    item.DefaultTags.Add(nameof(Consts.ProjectName), Consts.ProjectName);
+                    item.DefaultTags.Add(nameof(Consts.SourceName), Consts.SourceName);
+                    item.DefaultTags.Add(nameof(Consts.ReleaseVersion), Consts.ReleaseVersion);
+                    item.DefaultTags.Add(nameof(Consts.ReleaseType), Consts.ReleaseType);
+                    AddIikoTags(item);
+                })
+                .WriteTo.IikoSink()
+                .CreateLogger();
+        }
+
+        private static void AddIikoTags(Sentry.Serilog.SentrySerilogOptions item)
+        {
+            Resto.Front.Api.Data.Organization.ITerminal host = PluginContext.Operations.GetHostTerminal();
+            item.DefaultTags.Add("TerminalId", host.Id.ToString());
+            item.DefaultTags.Add("TerminalName", host.Name);
+
+            Resto.Front.Api.Data.Organization.IRestaurant restaurant = PluginContext.Operations.GetHostRestaurant();
+            item.DefaultTags.Add("RestaurantName", restaurant.Name);
+            item.DefaultTags.Add("DepartmentCode", restaurant.DepartmentCode);
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                SailPlayPlugin.Plugin.Stop();
+            }
+            catch (System.Runtime.InteropServices.InvalidComObjectException)
+            { }
+            catch (Exception e)
+            {
+                PluginContext.Log.Error(e.Message, e);
+            }
+
+            while (subscriptions.Any())
+            {
+                try
+                {
+                    subscriptions.Pop().Dispose();
+                }
+                catch (System.Runtime.InteropServices.InvalidComObjectException)
+                { }
+                catch (Exception e)
+                {
+                    PluginContext.Log.Error(e.Message, e);
+                }
+            }
+
+            try
+            {
+                Awesome.Iiko.ViewSession.ViewSession.Shutdown();
+            }
+            catch (Exception e)
+            {
+                PluginContext.Log.Error(e.Message, e);
+            }
+
+            Serilog.Log.CloseAndFlush();
+
+            PluginContext.Log.Info("Plugin stopped.");
+        }
+    }
+}

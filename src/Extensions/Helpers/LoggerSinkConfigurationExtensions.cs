@@ -1,0 +1,17 @@
+using Plugin.LogEventSinks;
+using Resto.Front.Api;
+using Serilog;
+using Serilog.Configuration;
+using Serilog.Events;
+using System;
+
+namespace Plugin.Extensions
+{
+    public static class LoggerSinkConfigurationExtensions
+    {
+        public static LoggerConfiguration IikoSink(this LoggerSinkConfiguration loggerConfiguration, IFormatProvider formatProvider = null)
+        {
+            return loggerConfiguration.Sink(new IikoSink(formatProvider), LogEventLevel.Verbose);
+        }
+    }
+}
