@@ -43,35 +43,35 @@ namespace Plugin
                 .WriteTo
                 .Http(Consts.ElkUrl)
                 .WriteTo
-                .Sentry(item =>
+                .Sentry(options =>
                 {
-                    item.Dsn = Consts.SentryDsn;
-                    item.SendDefaultPii = true;
-                    item.StackTraceMode = Sentry.StackTraceMode.Enhanced;
-                    item.MaxBreadcrumbs = 100;
-                    item.Environment = Consts.ReleaseType;
-                    item.Release = Consts.ReleaseVersion;
-                    item.MinimumBreadcrumbLevel = Serilog.Events.LogEventLevel.Information;
-                    item.MinimumEventLevel = Serilog.Events.LogEventLevel.Warning;
-                    item.DefaultTags.Add(nameof(Consts.ProjectName), Consts.ProjectName);
-                    item.DefaultTags.Add(nameof(Consts.SourceName), Consts.SourceName);
-                    item.DefaultTags.Add(nameof(Consts.ReleaseVersion), Consts.ReleaseVersion);
-                    item.DefaultTags.Add(nameof(Consts.ReleaseType), Consts.ReleaseType);
-                    AddIikoTags(item);
+                    options.Dsn = Consts.SentryDsn;
+                    options.SendDefaultPii = true;
+                    options.StackTraceMode = Sentry.StackTraceMode.Enhanced;
+                    options.MaxBreadcrumbs = 100;
+                    options.Environment = Consts.ReleaseType;
+                    options.Release = Consts.ReleaseVersion;
+                    options.MinimumBreadcrumbLevel = Serilog.Events.LogEventLevel.Information;
+                    options.MinimumEventLevel = Serilog.Events.LogEventLevel.Warning;
+                    options.DefaultTags.Add(nameof(Consts.ProjectName), Consts.ProjectName);
+                    options.DefaultTags.Add(nameof(Consts.SourceName), Consts.SourceName);
+                    options.DefaultTags.Add(nameof(Consts.ReleaseVersion), Consts.ReleaseVersion);
+                    options.DefaultTags.Add(nameof(Consts.ReleaseType), Consts.ReleaseType);
+                    AddIikoTags(options);
                 })
                 .WriteTo.IikoSink()
                 .CreateLogger();
         }
 
-        private static void AddIikoTags(Sentry.Serilog.SentrySerilogOptions item)
+        private static void AddIikoTags(Sentry.Serilog.SentrySerilogOptions options)
         {
             Resto.Front.Api.Data.Organization.ITerminal host = PluginContext.Operations.GetHostTerminal();
-            item.DefaultTags.Add("TerminalId", host.Id.ToString());
-            item.DefaultTags.Add("TerminalName", host.Name);
+            options.DefaultTags.Add("TerminalId", host.Id.ToString());
+            options.DefaultTags.Add("TerminalName", host.Name);
 
             Resto.Front.Api.Data.Organization.IRestaurant restaurant = PluginContext.Operations.GetHostRestaurant();
-            item.DefaultTags.Add("RestaurantName", restaurant.Name);
-            item.DefaultTags.Add("DepartmentCode", restaurant.DepartmentCode);
+            options.DefaultTags.Add("RestaurantName", restaurant.Name);
+            options.DefaultTags.Add("DepartmentCode", restaurant.DepartmentCode);
         }
 
         public void Dispose()
